@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Passes stay-and-shoot timings to each child, which must have a StayAndShoot component.
+/// </summary>
+public class StayAndShootSpawnManager : SpawnGroupInfo
+{
+	public float MoveDownSpeed = 5f;
+	public float MoveUpSpeed = 3f;
+	public float StayAtY = 5.5f;
+	public float StayAndShootTime = 5f;
+	public float AfterShootWaitTime = 2f;
+
+	override protected void InitializeParam(Transform child)
+	{
+		base.InitializeParam(child);
+
+		var atv = child.GetComponent<StayAndShoot>();
+		atv.MoveDownSpeed = MoveDownSpeed;
+		atv.MoveUpSpeed = MoveUpSpeed;
+		atv.StayAtY = StayAtY;
+		atv.StayAndShootTime = StayAndShootTime;
+		atv.AfterShootWaitTime = AfterShootWaitTime;
+	}
+}

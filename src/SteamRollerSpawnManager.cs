@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class SteamRollerSpawnManager : SpawnGroupInfo
+{
+	public float MoveSpeedNormal = 3f;
+	public float MoveSpeedOnHit = 1f;
+	public float OnHitDelay = 0.5f;
+
+	override protected void Start()
+	{
+		// base.Start runs first, so the random x chosen below comes after the group's children are
+		// set up.
+		base.Start();
+
+		if (name.Contains("1x")) {
+			var rnd = Random.value;
+			if (rnd < 1f / 3f)
+				spawnPosition.x = -2.5f;
+			else if (rnd > 2f / 3f)
+				spawnPosition.x = 2.5f;
+		}
+	}
+
+	override protected void InitializeParam(Transform child)
+	{
+		base.InitializeParam(child);
+
+		var atv = child.GetComponent<SteamRoller>();
+		atv.MoveSpeedNormal = MoveSpeedNormal;
+		atv.MoveSpeedOnHit = MoveSpeedOnHit;
+		atv.OnHitDelay = OnHitDelay;
+	}
+}
