@@ -12,6 +12,7 @@ public class ATVSpawnManager : SpawnGroupInfo
 		// base.Start.
 		if (groupType == SpawnGroupType.LoopingATV && Random.value > 0.5f)
 			spawnPosition.x = -spawnPosition.x; // flip initial position for 50%
+		transform.position = spawnPosition;
 		base.Start();
 	}
 

@@ -115,9 +115,9 @@ public class DailyObjectivesController : MonoBehaviour
 		
 		new DailyObjectiveStruct("Collect at least one of every upgrade in a single round",delegate()
 	                         {
-		// True only when every UpgradeType has a key; this relies on RoundUpgrades holding only
-		// keys with at least one pickup.
-		return Enum.GetNames(typeof(UpgradeType)).Length == StageController.instance.RoundUpgrades.Keys.Count;
+		// True only when every UpgradeType but none (never collected) has a key; this relies on
+		// RoundUpgrades holding only keys with at least one pickup.
+		return Enum.GetNames(typeof(UpgradeType)).Length - 1 == StageController.instance.RoundUpgrades.Keys.Count;
 	}),
 		
 		new DailyObjectiveStruct("Get 12,000 points or more in a single round",delegate()

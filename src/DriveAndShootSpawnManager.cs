@@ -18,6 +18,7 @@ public class DriveAndShootSpawnManager : SpawnGroupInfo
 				spawnPosition.x = -2.5f;
 			else if (rnd > 2f / 3f)
 				spawnPosition.x = 2.5f;
+			transform.position = spawnPosition;
 		}
 
 		base.Start();

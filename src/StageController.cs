@@ -161,6 +161,7 @@ public class StageController : MonoBehaviour
             if (newEnemy != null)
                 newEnemy.DestroyThis(false);
         }
+        allEnemies.Clear();
 
         ShakeStage(0.15f, 0.1f);
 

@@ -9,7 +9,7 @@ public class SteamRollerSpawnManager : SpawnGroupInfo
 	override protected void Start()
 	{
 		// base.Start runs first, so the random x chosen below comes after the group's children are
-		// set up.
+		// set up; the group, children and all, is then moved there.
 		base.Start();
 
 		if (name.Contains("1x")) {
@@ -18,6 +18,7 @@ public class SteamRollerSpawnManager : SpawnGroupInfo
 				spawnPosition.x = -2.5f;
 			else if (rnd > 2f / 3f)
 				spawnPosition.x = 2.5f;
+			transform.position = spawnPosition;
 		}
 	}
 

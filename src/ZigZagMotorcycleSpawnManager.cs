@@ -8,13 +8,14 @@ public class ZigZagMotorcycleSpawnManager : SpawnGroupInfo
 
 	override protected void Start()
     {
-        // base.Start runs before the x nudge, so it only changes spawnPosition after setup.
+        // base.Start runs before the x nudge; the group is moved before its motorcycles read their x.
         base.Start();
 
         if (name.Contains("x1") && name.Contains("_seq")) {
             // Moves x by 0.01 to one side at random for groups whose name has both "x1" and
             // "_seq".
             spawnPosition.x = spawnPosition.x + (Random.value > 0.5f ? -0.01f : 0.01f);
+            transform.position = spawnPosition;
         }
     }
 

@@ -1,0 +1,7 @@
+public enum CharacterState
+{
+    WaitingToStart,
+    Simulating,
+    Dying,
+    Dead
+}

@@ -1,0 +1,9 @@
+public enum EnemyType
+{
+    None,
+    Motorcycle,
+    Tank,
+    Car,
+    ATV,
+    Truck
+}

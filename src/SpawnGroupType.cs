@@ -1,0 +1,9 @@
+public enum SpawnGroupType
+{
+    TopMotorcycle,
+    TopCars,
+    LoopingATV,
+    DrivingCar,
+    ZigZagMotorcycle,
+    SteamRoller
+}

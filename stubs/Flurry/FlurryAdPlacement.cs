@@ -1,0 +1,7 @@
+// Stand-in for the Flurry ads plugin's FlurryAdPlacement: where on screen an ad goes.
+public enum FlurryAdPlacement
+{
+    BannerBottom,
+    BannerTop,
+    FullScreen
+}
