@@ -44,7 +44,8 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Activate()
         {
-            if (instance == null)
+            // A platform that is no longer the active one (the engine was reset) is replaced.
+            if (instance == null || Social.Active != instance)
             {
                 instance = new PlayGamesPlatform(PlayGamesClientFactory.GetPlatformPlayGamesClient());
             }

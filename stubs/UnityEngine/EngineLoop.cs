@@ -46,8 +46,19 @@ namespace UnityEngine
             return prefab;
         }
 
+        /// <summary>
+        /// Clears every object (what still refers to one sees it destroyed) and the frame count.
+        /// </summary>
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component component in go.components)
+                {
+                    component.destroyed = true;
+                }
+            }
             objects.Clear();
             behaviours.Clear();
             startQueue.Clear();
