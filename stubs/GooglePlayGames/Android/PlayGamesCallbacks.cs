@@ -15,6 +15,8 @@ namespace GooglePlayGames.Android
         {
             if (runner == null)
             {
+                // A new runner means a new scene: what the old one left pending is dropped.
+                pending.Clear();
                 runner = new GameObject("PlayGamesCallbacks").AddComponent<PlayGamesCallbacks>();
             }
             pending.Enqueue(action);
