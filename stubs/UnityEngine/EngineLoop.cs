@@ -47,10 +47,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Clears every object (what still refers to one sees it destroyed) and the frame count.
+        /// Clears every object, as a quit does (scripts get OnDisable; what still refers to an
+        /// object sees it destroyed), and the frame count.
         /// </summary>
         public static void Reset()
         {
+            foreach (MonoBehaviour behaviour in behaviours.ToArray())
+            {
+                if (behaviour.enabledCalled)
+                {
+                    behaviour.enabledCalled = false;
+                    Call(behaviour, "OnDisable");
+                }
+            }
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;

@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit's tk2dButton: raises ButtonDownEvent on touch down and ButtonPressedEvent
-// on release. There are no touches here; Tap() does both in turn.
+// on release. There are no touches here: Tap() stands for both, and the button answers it in its
+// next Update, as a real button answers a touch (after the Start of a script that just appeared).
 using UnityEngine;
 
 public class tk2dButton : MonoBehaviour
@@ -9,19 +10,26 @@ public class tk2dButton : MonoBehaviour
     public event ButtonHandlerDelegate ButtonDownEvent;
     public event ButtonHandlerDelegate ButtonPressedEvent;
 
-    // A hidden button cannot be touched, and one hidden by its down handler is never released.
+    private bool tapped;
+
     public void Tap()
     {
-        if (!gameObject.activeInHierarchy)
+        tapped = true;
+    }
+
+    // A button hidden by its down handler is never released.
+    void Update()
+    {
+        if (!tapped)
         {
-            Debug.LogWarning("tk2dButton " + name + " is not active; tap ignored");
             return;
         }
+        tapped = false;
         if (ButtonDownEvent != null)
         {
             ButtonDownEvent(this);
         }
-        if (this != null && gameObject.activeInHierarchy && ButtonPressedEvent != null)
+        if (gameObject.activeInHierarchy && ButtonPressedEvent != null)
         {
             ButtonPressedEvent(this);
         }
