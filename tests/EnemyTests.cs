@@ -9,24 +9,6 @@ using Xunit;
 /// </summary>
 public class EnemyTests : GameTest
 {
-    private static List<T> All<T>() where T : Component
-    {
-        return EngineLoop.Objects.Where(o => o.activeInHierarchy && o.GetComponent<T>() != null).Select(o => o.GetComponent<T>()).ToList();
-    }
-
-    private static SpawnGroupInfo Group(string name)
-    {
-        return SpawnController.instance.spawnGroups.Find(g => g.name == name);
-    }
-
-    private static void LevelTo(int level)
-    {
-        while (StageController.instance.Level < level)
-        {
-            StageController.instance.IncreaseScore(100000);
-        }
-    }
-
     // A player bullet fired into the enemy: it hits on the next frame.
     private static void Hit(Enemy enemy)
     {

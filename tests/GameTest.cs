@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -71,29 +73,35 @@ public abstract class GameTest
         throw new MissingFieldException(target.GetType().Name, field);
     }
 
+    protected static List<T> All<T>() where T : Component
+    {
+        return EngineLoop.Objects.Where(o => o.activeInHierarchy && o.GetComponent<T>() != null).Select(o => o.GetComponent<T>()).ToList();
+    }
+
     protected static int Count<T>() where T : Component
     {
-        int count = 0;
-        foreach (GameObject go in EngineLoop.Objects)
-        {
-            if (go.activeInHierarchy && go.GetComponent<T>() != null)
-            {
-                count++;
-            }
-        }
-        return count;
+        return All<T>().Count;
     }
 
     protected static T First<T>() where T : Component
     {
-        foreach (GameObject go in EngineLoop.Objects)
+        return All<T>().FirstOrDefault();
+    }
+
+    protected static SpawnGroupInfo Group(string name)
+    {
+        return SpawnController.instance.spawnGroups.Find(g => g.name == name);
+    }
+
+    /// <summary>
+    /// Raises the level through the score, one level a call, as the game does.
+    /// </summary>
+    protected static void LevelTo(int level)
+    {
+        while (StageController.instance.Level < level)
         {
-            if (go.activeInHierarchy && go.GetComponent<T>() != null)
-            {
-                return go.GetComponent<T>();
-            }
+            StageController.instance.IncreaseScore(100000);
         }
-        return null;
     }
 
     /// <summary>
@@ -116,13 +124,7 @@ public abstract class GameTest
     /// </summary>
     protected static GameObject Spawn(string groupName)
     {
-        foreach (SpawnGroupInfo group in SpawnController.instance.spawnGroups)
-        {
-            if (group.name == groupName)
-            {
-                return (GameObject)UnityEngine.Object.Instantiate(group.gameObject, group.spawnPosition, Quaternion.identity);
-            }
-        }
-        throw new ArgumentException(groupName);
+        SpawnGroupInfo group = Group(groupName);
+        return (GameObject)UnityEngine.Object.Instantiate(group.gameObject, group.spawnPosition, Quaternion.identity);
     }
 }

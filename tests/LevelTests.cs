@@ -15,14 +15,6 @@ public class LevelTests : GameTest
         get { return StageController.instance; }
     }
 
-    private static void LevelTo(int level)
-    {
-        while (Stage.Level < level)
-        {
-            Stage.IncreaseScore(100000);
-        }
-    }
-
     [Fact]
     public void TheScoreTickToAThousandMakesLevelTwoWhereScoresAndSpawnsComeFaster()
     {

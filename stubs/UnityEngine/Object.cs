@@ -71,12 +71,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Clone(original, null, Quaternion.identity, false);
+            return Clone(original, null, Quaternion.identity);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Clone(original, position, rotation, true);
+            return Clone(original, position, rotation);
         }
 
         public static void Destroy(Object obj)
@@ -92,7 +92,7 @@ namespace UnityEngine
         /// initialisers run) whose public and [SerializeField] fields are copied, with references
         /// into the copied hierarchy pointing at the copies. Awake runs at once on an active copy.
         /// </summary>
-        private static Object Clone(Object original, Vector3? position, Quaternion rotation, bool place)
+        private static Object Clone(Object original, Vector3? position, Quaternion rotation)
         {
             GameObject source = original is Component ? ((Component)original).gameObject : (GameObject)original;
             Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
@@ -105,7 +105,7 @@ namespace UnityEngine
                     CopyFields(pair.Key, pair.Value, copies);
                 }
             }
-            if (place)
+            if (position.HasValue)
             {
                 root.transform.position = position.Value;
                 root.transform.rotation = rotation;
