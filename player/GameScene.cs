@@ -192,7 +192,7 @@ public static class GameScene
         AddSprite(character.homingBulletPrefab, "Missile");
 
         character.deathPS = explosion.GetComponent<ParticleSystem>();
-        character.forwardFireSound = Clip("forwardFire", 0.2f);
+        character.forwardFireSound = Clip("forwardFire", 0.1f);
         character.spreadFireSound = Clip("spreadFire", 0.2f);
         character.homingFireSound = Clip("homingFire", 0.3f);
         character.startSound = Clip("start", 1f);

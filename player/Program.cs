@@ -91,7 +91,8 @@ public static class Program
     }
 
     /// <summary>
-    /// The screen: each active text, each active button, each active sprite's object and position.
+    /// The screen: each active text, each active button, each active sprite's object and position,
+    /// and the clip of each sound playing.
     /// </summary>
     public static void Show(TextWriter output)
     {
@@ -122,6 +123,12 @@ public static class Program
                 output.WriteLine("sprite " + Path(go.transform) + " [" + shown + "] at " + go.transform.position);
             }
         }
+        string sounds = string.Empty;
+        foreach (AudioSource source in EngineLoop.playing)
+        {
+            sounds += " " + source.clip.name;
+        }
+        output.WriteLine("sounds:" + sounds);
     }
 
     private static string Path(Transform t)

@@ -15,20 +15,13 @@ using Xunit;
 /// </summary>
 public abstract class GameTest
 {
-    protected GameTest(bool build = true)
+    protected GameTest()
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Directory.SetCurrentDirectory(folder);
         UnityEngine.Random.seed = 7;
-        if (build)
-        {
-            Build();
-        }
-        else
-        {
-            EngineLoop.Reset();
-        }
+        Build();
     }
 
     protected static void Build()

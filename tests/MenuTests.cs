@@ -71,7 +71,7 @@ public class MenuTests : GameTest
         Command("press Start");
         Spawn("DriveStraightCars");
         Collect(UpgradeType.nuke);
-        Assert.All(Get<List<AudioSource>>(SoundController.instance, "allSounds"), s => Assert.Equal("intro", s.clip.name));
+        Assert.Contains("sounds: intro\n", Command("show"));
 
         Build();
         Assert.True(SoundController.instance.EffectsMuted);
@@ -80,7 +80,7 @@ public class MenuTests : GameTest
         Assert.False(SoundController.instance.EffectsMuted);
         Assert.DoesNotContain("MuteOverlay", Command("show"));
         Command("press Start");
-        Assert.Contains(Get<List<AudioSource>>(SoundController.instance, "allSounds"), s => s.clip.name == "start");
+        Assert.Matches("sounds:.* start", Command("show"));
         Build();
         Assert.False(SoundController.instance.EffectsMuted);
     }
