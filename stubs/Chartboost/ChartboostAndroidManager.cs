@@ -20,14 +20,9 @@ public static class ChartboostAndroidManager
 
     internal static void RaiseDidShowInterstitial(string location)
     {
-        Raise(didShowInterstitialEvent, location);
-    }
-
-    private static void Raise(Action<string> handler, string arg)
-    {
-        if (handler != null)
+        if (didShowInterstitialEvent != null)
         {
-            handler(arg);
+            didShowInterstitialEvent(location);
         }
     }
 }

@@ -20,14 +20,9 @@ public static class FlurryAndroidManager
 
     internal static void RaiseSpaceDidReceiveAd(string adSpace)
     {
-        Raise(spaceDidReceiveAdEvent, adSpace);
-    }
-
-    private static void Raise(Action<string> handler, string adSpace)
-    {
-        if (handler != null)
+        if (spaceDidReceiveAdEvent != null)
         {
-            handler(adSpace);
+            spaceDidReceiveAdEvent(adSpace);
         }
     }
 }

@@ -54,11 +54,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
             {
-                if (behaviour.enabledCalled)
-                {
-                    behaviour.enabledCalled = false;
-                    Call(behaviour, "OnDisable");
-                }
+                Disable(behaviour);
             }
             foreach (GameObject go in objects)
             {
@@ -186,13 +182,21 @@ namespace UnityEngine
                 foreach (Component component in go.components.ToArray())
                 {
                     MonoBehaviour behaviour = component as MonoBehaviour;
-                    if (behaviour != null && behaviour.enabledCalled)
+                    if (behaviour != null)
                     {
-                        behaviour.enabledCalled = false;
-                        Call(behaviour, "OnDisable");
+                        Disable(behaviour);
                         StopAll(behaviour);
                     }
                 }
+            }
+        }
+
+        private static void Disable(MonoBehaviour behaviour)
+        {
+            if (behaviour.enabledCalled)
+            {
+                behaviour.enabledCalled = false;
+                Call(behaviour, "OnDisable");
             }
         }
 
@@ -251,20 +255,16 @@ namespace UnityEngine
         private static void DestroyComponent(Component component)
         {
             MonoBehaviour behaviour = component as MonoBehaviour;
-            if (behaviour != null && behaviour.enabledCalled)
-            {
-                behaviour.enabledCalled = false;
-                Call(behaviour, "OnDisable");
-            }
-            component.destroyed = true;
-            component.gameObject.components.Remove(component);
             if (behaviour != null)
             {
+                Disable(behaviour);
                 behaviours.Remove(behaviour);
                 startQueue.Remove(behaviour);
                 StopAll(behaviour);
                 invokes.RemoveAll(i => i.owner == (object)behaviour);
             }
+            component.destroyed = true;
+            component.gameObject.components.Remove(component);
         }
 
         /// <summary>
