@@ -995,6 +995,7 @@ public tk2dSprite homingGunR3;
 		        showTimer += Time.deltaTime;
 						yield return null;
 	      }
+	      gun.scale = Vector3.one;
     }
     
     private IEnumerator HideForwardGuns(tk2dSprite gun)
@@ -1078,6 +1079,8 @@ public tk2dSprite homingGunR3;
 		        showTimer += Time.deltaTime;
 						yield return null;
 	      }
+	      gunL.scale = Vector3.one;
+	      gunR.scale = Vector3.one;
     }
     
     private IEnumerator HideHomingGuns(tk2dSprite gunL, tk2dSprite gunR)

@@ -58,6 +58,7 @@ public class Enemy : MonoBehaviour {
     protected bool CanAimGun = true; // whether can aim towards player
 
     protected bool isAnimating = false;
+    private bool isDestroyedByPlayer = false;
     protected bool OnHitAnimation = true; // if on hit would cause animation
     protected List<tk2dSprite> spritesToAnimate = new List<tk2dSprite>();
 
@@ -294,6 +295,10 @@ public class Enemy : MonoBehaviour {
     }
 
     public virtual void DestroyByPlayer() {
+        // A second hit in the frame of the kill comes before the deferred destroy; it must not
+        // score or count the kill again.
+        if (isDestroyedByPlayer) return;
+        isDestroyedByPlayer = true;
         if (explosionPS != null) {
             Instantiate(explosionPS, transform.position, Quaternion.identity);
         }

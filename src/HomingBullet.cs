@@ -26,7 +26,7 @@ public class HomingBullet : Bullet {
 		enemyToAttack = StageController.instance.GetAnEnemy();
 		this.direction = direction;
 		this.originalDirection = direction;
-		this.heading = new Vector3(0, 0, direction);
+		this.heading = Quaternion.AngleAxis(direction, Vector3.forward) * Vector3.up;
 		thisTransform.position = initialPos;
 		
 		this.TravelSpeed = speed;

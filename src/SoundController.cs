@@ -75,7 +75,7 @@ public class SoundController : MonoBehaviour {
 	{
 		isMuted = false;
 		isMusicMuted = false;
-		if(introMusic != null && loopMusic != null)
+		if(introMusic != null && loopMusic != null && currentMusic == null)
 		{
 			StartCoroutine("PlayBackgroundMusic");
 		}	
@@ -95,7 +95,7 @@ public class SoundController : MonoBehaviour {
 	public void EnableMusic()
 	{
 		isMusicMuted = false;
-		if(introMusic != null && loopMusic != null)
+		if(introMusic != null && loopMusic != null && currentMusic == null)
 		{
 			StartCoroutine("PlayBackgroundMusic");
 		}

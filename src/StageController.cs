@@ -26,6 +26,7 @@ public class StageController : MonoBehaviour
     private Dictionary<UpgradeType, int> allUpgrades = new Dictionary<UpgradeType, int>();
     private int totalRoundUpgrades = 0;
     private bool completedDaily = false;
+    private int completedDailyDay;
     private long accumulatedScore;
 
     public Dictionary<EnemyType, int> RoundKills { get { return roundKills; } }
@@ -129,6 +130,9 @@ public class StageController : MonoBehaviour
 
         // Only a change from not done to done this round grants the 10% bonus; if the daily was
         // already done earlier today, a tip is shown instead.
+        // A daily done on an earlier day no longer counts for today's objective.
+        if (completedDailyDay != System.DateTime.Now.DayOfYear)
+            completedDaily = false;
         bool wasCompletedDaily = completedDaily;
         if (!completedDaily)
             completedDaily = DailyObjectivesController.instance.GetCurrentObjective().Invoke();
@@ -140,6 +144,7 @@ public class StageController : MonoBehaviour
             score += (int)(score * 0.1f);
             UI.instance.SetScoreText(score);
             dailyObjectivesCompleted++;
+            completedDailyDay = System.DateTime.Now.DayOfYear;
             GooglePlayGamesController.instance.ReportDailyObjectiveComplete();
         }
         else
@@ -552,6 +557,7 @@ public class StageController : MonoBehaviour
                 {
                     UI.instance.HideDOUI();
                     completedDaily = true;
+                    completedDailyDay = day;
                 }
                 else
                 {
@@ -577,7 +583,7 @@ public class StageController : MonoBehaviour
         // completion carries no day key.
         if (completedDaily)
         {
-            dict["lastCompleteDODay"] = System.DateTime.Now.DayOfYear;
+            dict["lastCompleteDODay"] = completedDailyDay;
         }
 
         return Json.Serialize(dict);

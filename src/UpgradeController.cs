@@ -101,7 +101,8 @@ public class UpgradeController : MonoBehaviour
 
     /// <summary>
     /// Weighted pick over upgradeChance. Holding a shield lowers randVal, which makes the first
-    /// entries in upgradeSettings more likely. Returns none when no type has a chance.
+    /// entries in upgradeSettings that have a chance more likely. Returns none when no type has a
+    /// chance.
     /// </summary>
     public UpgradeType DetermineUpgradeType()
     {
@@ -118,7 +119,7 @@ public class UpgradeController : MonoBehaviour
             for (int i = 0; i < upgradeSettings.Length; ++i)
             {
                 randVal -= upgradeChance[upgradeSettings[i].upgradeType];
-                if (randVal <= 0)
+                if (randVal <= 0 && upgradeChance[upgradeSettings[i].upgradeType] > 0)
                 {
                     return upgradeSettings[i].upgradeType;
                 }

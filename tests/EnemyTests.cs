@@ -9,11 +9,14 @@ using Xunit;
 /// </summary>
 public class EnemyTests : GameTest
 {
-    // A player bullet fired into the enemy: it hits on the next frame.
-    private static void Hit(Enemy enemy)
+    // Player bullets fired into the enemy together: they hit on the next frame.
+    private static void Hit(Enemy enemy, int bullets = 1)
     {
-        GameObject bullet = (GameObject)UnityEngine.Object.Instantiate(Character.instance.forwardBulletPrefab);
-        bullet.GetComponent<Bullet>().Initialize(enemy.transform.position, new Vector2(0, 1), 10f);
+        for (int i = 0; i < bullets; i++)
+        {
+            GameObject bullet = (GameObject)UnityEngine.Object.Instantiate(Character.instance.forwardBulletPrefab);
+            bullet.GetComponent<Bullet>().Initialize(enemy.transform.position, new Vector2(0, 1), 10f);
+        }
         Frames(1);
     }
 
@@ -235,5 +238,14 @@ public class EnemyTests : GameTest
         Assert.Equal(1, StageController.instance.RoundKills.Single(k => k.Key == EnemyType.Tank).Value);
         Assert.Equal(1f, Get<float>(UpgradeController.instance, "killScoreSinceLastDrop"));
         Assert.Equal(1, Count<StayAndShoot>());
+
+        // Two bullets on the last hit point in one frame: the enemy dies and scores once.
+        StayAndShoot other = First<StayAndShoot>();
+        Hit(other);
+        Hit(other);
+        Hit(other, 2);
+        Assert.Equal(2 * (5 + 5 + 50), StageController.instance.Score);
+        Assert.Equal(2, StageController.instance.RoundKills[EnemyType.Tank]);
+        Assert.Equal(2f, Get<float>(UpgradeController.instance, "killScoreSinceLastDrop"));
     }
 }

@@ -68,9 +68,38 @@ public class WeaponTests : GameTest
         Wait(1f);
         Assert.True(Shots("HomingMissile").Last().transform.position.x > 0);
 
-        Wait(1f);
+        Wait(1.5f);
         List<StayAndShoot> tanks = EngineLoop.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<StayAndShoot>()).Where(t => t != null).ToList();
         Assert.Equal(2f, tanks.Sum(t => 3f - Get<float>(t, "currentHP")));
+    }
+
+    [Fact]
+    public void AHomingMissileLeavesAlongItsMuzzleAndTurnsToTheEnemyThreeDegreesAFrame()
+    {
+        Command("press Start");
+        StageController.instance.StopCoroutine("SpawnNeemiesEnum");
+        Spawn("StayAndShootTanks");
+        Wait(1f);
+        Collect(UpgradeType.homing);
+        while (Shots("HomingMissile").Count == 0)
+        {
+            Frames(1);
+        }
+        Transform missile = Shots("HomingMissile").Single().transform;
+        List<double> headings = new List<double>();
+        for (int i = 0; i < 4; i++)
+        {
+            Vector3 from = missile.position;
+            Frames(1);
+            Vector3 step = missile.position - from;
+            headings.Add(Math.Atan2(-step.x, step.y) * 180 / Math.PI);
+        }
+        // The left muzzle points 20 degrees left of up; the tank it chose is up and to the right.
+        Assert.InRange(headings[0], 16.5, 17.5);
+        for (int i = 1; i < headings.Count; i++)
+        {
+            Assert.InRange(headings[i - 1] - headings[i], 2.5, 3.1);
+        }
     }
 
     [Fact]
