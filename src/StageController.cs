@@ -128,11 +128,12 @@ public class StageController : MonoBehaviour
         foreach (Enemy enemy in enemies)
             enemy.DestroyThis(true);
 
-        // Only a change from not done to done this round grants the 10% bonus; if the daily was
-        // already done earlier today, a tip is shown instead.
         // A daily done on an earlier day no longer counts for today's objective.
         if (completedDailyDay != System.DateTime.Now.DayOfYear)
             completedDaily = false;
+
+        // Only a change from not done to done this round grants the 10% bonus; if the daily was
+        // already done earlier today, a tip is shown instead.
         bool wasCompletedDaily = completedDaily;
         if (!completedDaily)
             completedDaily = DailyObjectivesController.instance.GetCurrentObjective().Invoke();
