@@ -264,9 +264,9 @@ public class Character : MonoBehaviour
 				forwardUpgradeLevel++;
 				// Extra pickups at max level do not raise the level, but they restart the timer at
 				// the level 3 stay time.
-				if(forwardUpgradeLevel > (int)MaxUpgradeLevel)
+				if(forwardUpgradeLevel > MaxUpgradeLevel)
 				{
-						forwardUpgradeLevel = (int)MaxUpgradeLevel;
+						forwardUpgradeLevel = MaxUpgradeLevel;
 				}
 				forwardUpgradeTimer = UpgradeStayTime[forwardUpgradeLevel];
 				
@@ -278,9 +278,9 @@ public class Character : MonoBehaviour
 		private void IncreaseFrequencyUpgradeLevel()
 		{
 				frequencyUpgradeLevel++;
-				if(frequencyUpgradeLevel > (int)MaxUpgradeLevel)
+				if(frequencyUpgradeLevel > MaxUpgradeLevel)
 				{
-						frequencyUpgradeLevel = (int)MaxUpgradeLevel;
+						frequencyUpgradeLevel = MaxUpgradeLevel;
 				}
 				frequencyUpgradeTimer = UpgradeStayTime[frequencyUpgradeLevel];
 				
@@ -290,9 +290,9 @@ public class Character : MonoBehaviour
 		private void IncreaseSpreadUpgradeLevel()
 		{
 				spreadUpgradeLevel++;
-				if(spreadUpgradeLevel > (int)MaxUpgradeLevel)
+				if(spreadUpgradeLevel > MaxUpgradeLevel)
 				{
-						spreadUpgradeLevel = (int)MaxUpgradeLevel;
+						spreadUpgradeLevel = MaxUpgradeLevel;
 				}
 				spreadUpgradeTimer = UpgradeStayTime[spreadUpgradeLevel];
 				
@@ -308,9 +308,9 @@ public class Character : MonoBehaviour
 		private void IncreaseHomingUpgradeLevel()
 		{
 				homingUpgradeLevel++;
-				if(homingUpgradeLevel > (int)MaxUpgradeLevel)
+				if(homingUpgradeLevel > MaxUpgradeLevel)
 				{
-						homingUpgradeLevel = (int)MaxUpgradeLevel;
+						homingUpgradeLevel = MaxUpgradeLevel;
 				}
 				homingUpgradeTimer = UpgradeStayTime[homingUpgradeLevel];
 				
@@ -547,7 +547,7 @@ public class Character : MonoBehaviour
 						// Each muzzle's rotated up vector gives its bullet heading, so the fan
 						// shape comes from how the spread transforms are set up in the scene.
 						Vector3 rotatedPath = t.rotation * Vector3.up;
-			      b.Initialize(bulletGO.transform.position, new Vector2((float)rotatedPath.x, (float)rotatedPath.y), 10);
+			      b.Initialize(bulletGO.transform.position, new Vector2(rotatedPath.x, rotatedPath.y), 10);
 				}
 			    
         SoundController.instance.PlaySound(spreadFireSound, this.gameObject, 0.15f, false);

@@ -75,7 +75,7 @@ public class DriveAndShoot : Enemy
         {
 			// The gun turns toward the side the player is on by mirroring the x of the firing
 			// direction.
-			Vector3 rotVector = (Vector3)(FiringDirection * -1f);
+			Vector3 rotVector = FiringDirection * -1f;
 			
 			if(Character.instance.transform.position.x - thisTransform.position.x < 0)
 				rotVector.x *= -1;

@@ -28,8 +28,8 @@ public class SaveFile : ISerializable
 	public SaveFile(SerializationInfo info, StreamingContext context)
 	{
 		// Reset the property value using the GetValue method.
-		saveCount = (int)info.GetInt32("saveCount");
-		masterSaveString = (string)info.GetString("masterSaveString");
+		saveCount = info.GetInt32("saveCount");
+		masterSaveString = info.GetString("masterSaveString");
 		
 		Dictionary<string, System.Object> dict = MiniJSON2.Json.Deserialize(this.masterSaveString) as Dictionary<string, System.Object>;
 		

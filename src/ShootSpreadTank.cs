@@ -17,7 +17,7 @@ public class ShootSpreadTank : StayAndShoot
             for (int i = SideSpread * -1; i <= SideSpread; i++)
             {
                 Bullet arr = (Instantiate(BulletPrefab) as GameObject).GetComponent<Bullet>();
-                Vector2 dir = (Vector2)(Quaternion.Euler(0, 0, SpreadAngle * i) * FiringDirection);
+                Vector2 dir = Quaternion.Euler(0, 0, SpreadAngle * i) * FiringDirection;
                 arr.Initialize(MuzzleTransform.position, dir, BulletSpeed);
                 // The sound plays once for each bullet in the volley.
                 SoundController.instance.PlaySound(fireSound, gameObject, 0.3f, false);
