@@ -88,6 +88,6 @@ public class ATVEnemy : Enemy
         base.FireWeapon();
         // Each shot randomly shifts the next interval, so ATV fire is irregular; the interval can
         // drift over time.
-        FiringInterval += Random.Range(-0.2f, AIM_CHANCE_MULTIPLIER_LEVEL_ADJUSTMENT);
+        FiringInterval += Random.Range(-0.2f, 0.2f);
     }
 }

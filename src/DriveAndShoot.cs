@@ -105,6 +105,6 @@ public class DriveAndShoot : Enemy
             dir = Character.instance.transform.position - thisTransform.position;
         }
         arr.Initialize(MuzzleTransform.position, dir, BulletSpeed);
-        SoundController.instance.PlaySound(fireSound, gameObject, ON_HIT_FRAME_TIME, false);
+        SoundController.instance.PlaySound(fireSound, gameObject, 0.15f, false);
     }
 }

@@ -40,9 +40,9 @@ public class HomingBullet : Bullet {
 			
 			// Aims one unit above the enemy's position rather than at its pivot.
 			Vector3 targetSeekDir = ((enemyToAttack.transform.position + Vector3.up) - transform.position);
-			// The constant converts degrees to radians, so the turn is capped at 180 degrees per
+			// Mathf.Deg2Rad converts degrees to radians, so the turn is capped at 180 degrees per
 			// second; about 3 degrees in a 60 fps frame.
-			Vector3 newHeading = Vector3.RotateTowards(heading, targetSeekDir, rotationDegreesPerSecond * 0.0174532924f * Time.deltaTime, 1000.0f);
+			Vector3 newHeading = Vector3.RotateTowards(heading, targetSeekDir, rotationDegreesPerSecond * Mathf.Deg2Rad * Time.deltaTime, 1000.0f);
 			
 			Vector3 dir = (transform.position + newHeading - transform.position);
 			dir.z = 0;
