@@ -91,7 +91,7 @@ public class DriveAndShoot : Enemy
 
     protected override void FireWeapon()
     {
-        Bullet arr = (Instantiate(BulletPrefab) as GameObject).GetComponent<Bullet>();
+        Bullet bullet = (Instantiate(BulletPrefab) as GameObject).GetComponent<Bullet>();
         Vector2 dir = FiringDirection;
 		
 		// Fixed direction is mirrored so straight shots go toward the player's side.
@@ -104,7 +104,7 @@ public class DriveAndShoot : Enemy
             // Bullet.Initialize is given it unnormalized.
             dir = Character.instance.transform.position - thisTransform.position;
         }
-        arr.Initialize(MuzzleTransform.position, dir, BulletSpeed);
+        bullet.Initialize(MuzzleTransform.position, dir, BulletSpeed);
         SoundController.instance.PlaySound(fireSound, gameObject, 0.15f, false);
     }
 }

@@ -28,11 +28,11 @@ public class DriveAndShootSpawnManager : SpawnGroupInfo
 	{
 		base.InitializeParam(child);
 
-		var atv = child.GetComponent<DriveAndShoot>();
-		atv.MoveSpeedNormal = MoveSpeedNormal;
-		atv.ShootAtY = ShootAtY;
-		atv.TargetYWhenStopShooting = TargetYWhenStopShooting;
-		atv.ShootTime = ShootTime;
-		atv.AfterShootWaitTime = AfterShootWaitTime;
+		var driveAndShoot = child.GetComponent<DriveAndShoot>();
+		driveAndShoot.MoveSpeedNormal = MoveSpeedNormal;
+		driveAndShoot.ShootAtY = ShootAtY;
+		driveAndShoot.TargetYWhenStopShooting = TargetYWhenStopShooting;
+		driveAndShoot.ShootTime = ShootTime;
+		driveAndShoot.AfterShootWaitTime = AfterShootWaitTime;
 	}
 }

@@ -16,9 +16,9 @@ public class ShootSpreadTank : StayAndShoot
             // -30, 0, 30 and 60 around FiringDirection.
             for (int i = SideSpread * -1; i <= SideSpread; i++)
             {
-                Bullet arr = (Instantiate(BulletPrefab) as GameObject).GetComponent<Bullet>();
+                Bullet bullet = (Instantiate(BulletPrefab) as GameObject).GetComponent<Bullet>();
                 Vector2 dir = Quaternion.Euler(0, 0, SpreadAngle * i) * FiringDirection;
-                arr.Initialize(MuzzleTransform.position, dir, BulletSpeed);
+                bullet.Initialize(MuzzleTransform.position, dir, BulletSpeed);
                 // The sound plays once for each bullet in the volley.
                 SoundController.instance.PlaySound(fireSound, gameObject, 0.3f, false);
             }

@@ -12,8 +12,8 @@ public class ShootSpreadTankSpawnManager : StayAndShootSpawnManager
 	{
 		base.InitializeParam(child);
 
-		var thingy = child.GetComponent<ShootSpreadTank>();
-		thingy.SideSpread = SideSpread;
-		thingy.SpreadAngle = SpreadAngle;
+		var spreadTank = child.GetComponent<ShootSpreadTank>();
+		spreadTank.SideSpread = SideSpread;
+		spreadTank.SpreadAngle = SpreadAngle;
 	}
 }

@@ -15,11 +15,11 @@ public class StayAndShootSpawnManager : SpawnGroupInfo
 	{
 		base.InitializeParam(child);
 
-		var atv = child.GetComponent<StayAndShoot>();
-		atv.MoveDownSpeed = MoveDownSpeed;
-		atv.MoveUpSpeed = MoveUpSpeed;
-		atv.StayAtY = StayAtY;
-		atv.StayAndShootTime = StayAndShootTime;
-		atv.AfterShootWaitTime = AfterShootWaitTime;
+		var stayAndShoot = child.GetComponent<StayAndShoot>();
+		stayAndShoot.MoveDownSpeed = MoveDownSpeed;
+		stayAndShoot.MoveUpSpeed = MoveUpSpeed;
+		stayAndShoot.StayAtY = StayAtY;
+		stayAndShoot.StayAndShootTime = StayAndShootTime;
+		stayAndShoot.AfterShootWaitTime = AfterShootWaitTime;
 	}
 }

@@ -26,9 +26,9 @@ public class SteamRollerSpawnManager : SpawnGroupInfo
 	{
 		base.InitializeParam(child);
 
-		var atv = child.GetComponent<SteamRoller>();
-		atv.MoveSpeedNormal = MoveSpeedNormal;
-		atv.MoveSpeedOnHit = MoveSpeedOnHit;
-		atv.OnHitDelay = OnHitDelay;
+		var steamRoller = child.GetComponent<SteamRoller>();
+		steamRoller.MoveSpeedNormal = MoveSpeedNormal;
+		steamRoller.MoveSpeedOnHit = MoveSpeedOnHit;
+		steamRoller.OnHitDelay = OnHitDelay;
 	}
 }

@@ -17,10 +17,10 @@ public class StrafeAndShootSpawnManager : StayAndShootSpawnManager
 	{
 		base.InitializeParam(child);
 
-		var atv = child.GetComponent<StrafeAndShoot>();
-		atv.xMin = xMin;
-		atv.xMax = xMax;
-		atv.StrafeSpeed = StrafeSpeed;
-		atv.SecondsToChangeDirection = SecondsToChangeDirection;
+		var strafeAndShoot = child.GetComponent<StrafeAndShoot>();
+		strafeAndShoot.xMin = xMin;
+		strafeAndShoot.xMax = xMax;
+		strafeAndShoot.StrafeSpeed = StrafeSpeed;
+		strafeAndShoot.SecondsToChangeDirection = SecondsToChangeDirection;
 	}
 }
