@@ -92,7 +92,7 @@ public class StageController : MonoBehaviour
         scrollLevel = true;
         enemies = new List<Enemy>();
 
-        StartCoroutine("SpawnNeemiesEnum");
+        StartCoroutine("SpawnEnemiesEnum");
     }
 
     /// <summary>
@@ -160,7 +160,7 @@ public class StageController : MonoBehaviour
 
         StartCoroutine("ShowEndGameUISoon");
 
-        StopCoroutine("SpawnNeemiesEnum");
+        StopCoroutine("SpawnEnemiesEnum");
         for(int i = 0; i < allEnemies.Count; ++i)
         {
             Enemy newEnemy = allEnemies[i];
@@ -462,7 +462,7 @@ public class StageController : MonoBehaviour
     /// The first enemy arrives after 3 s. Each later delay is whatever SpawnNextEnemy returns. Stop
     /// ends the coroutine by its string name, which must match this method's name.
     /// </summary>
-    IEnumerator SpawnNeemiesEnum()
+    IEnumerator SpawnEnemiesEnum()
     {
         float nextSpawnTime = 3f;
         while (true)

@@ -59,7 +59,7 @@ public class UpgradeTests : GameTest
     public void TimersRunDownALevelAtATime()
     {
         Command("press Start");
-        StageController.instance.StopCoroutine("SpawnNeemiesEnum");
+        StageController.instance.StopCoroutine("SpawnEnemiesEnum");
         Collect(UpgradeType.frequency);
         Collect(UpgradeType.spread);
         Collect(UpgradeType.spread);
@@ -80,7 +80,7 @@ public class UpgradeTests : GameTest
     public void EachTypeHasOneIconShiftedLeftWhoseRingGoesDarkAndLevelDropsBeforeItGoes()
     {
         Command("press Start");
-        StageController.instance.StopCoroutine("SpawnNeemiesEnum");
+        StageController.instance.StopCoroutine("SpawnEnemiesEnum");
         Collect(UpgradeType.frequency);
         Wait(2.6f);
         Collect(UpgradeType.forward);

@@ -60,7 +60,7 @@ public class WeaponTests : GameTest
     public void HomingMissilesAlternateMuzzlesAndHitTheEnemies()
     {
         Command("press Start");
-        StageController.instance.StopCoroutine("SpawnNeemiesEnum");
+        StageController.instance.StopCoroutine("SpawnEnemiesEnum");
         Spawn("StayAndShootTanks");
         Collect(UpgradeType.homing);
         Wait(0.3f);
@@ -77,7 +77,7 @@ public class WeaponTests : GameTest
     public void AHomingMissileLeavesAlongItsMuzzleAndTurnsToTheEnemyThreeDegreesAFrame()
     {
         Command("press Start");
-        StageController.instance.StopCoroutine("SpawnNeemiesEnum");
+        StageController.instance.StopCoroutine("SpawnEnemiesEnum");
         Spawn("StayAndShootTanks");
         Wait(1f);
         Collect(UpgradeType.homing);
