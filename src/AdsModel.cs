@@ -11,7 +11,7 @@ public class AdsModel : MonoBehaviour {
 	public static AdsModel instance;
 
 	/// <summary>
-	/// Never assigned in the shown code, so it stays false and every key, ID and ad space name uses
+	/// Never assigned, so it stays false and every key, ID and ad space name uses
 	/// the TeamDS branch.
 	/// </summary>
 	private bool isTeamBJs;
@@ -72,7 +72,7 @@ public class AdsModel : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Nothing in the shown code starts this coroutine; it calls through the static instance after
+	/// Nothing starts this coroutine; it calls through the static instance after
 	/// a 2 second wait.
 	/// </summary>
 	IEnumerator ShowFlurryAdsSoon (){
